@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine (not Unity's code): the frame that Unity runs, here one call that
-// the host makes a frame, in Unity's order for what the game's scripts use. No rendering, sound,
+// Stand-in for the Unity engine (not Unity's code): the frame that Unity runs, here one call a
+// frame from the host with the keys held, in Unity's order for what the game's scripts use. No
 // rotation, scale or mass; physics is gravity, velocity and boxes.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -18,7 +19,7 @@ namespace UnityEngine
 
         internal static float time;
 
-        /// <summary>Drops every object, for loading a fresh scene.</summary>
+        // Drops every object, for loading a fresh scene.
         public static void Clear()
         {
             objects.Clear();
@@ -29,7 +30,6 @@ namespace UnityEngine
             Input.Hold(new KeyCode[0]);
         }
 
-        /// <summary>One frame: keys, Start, physics and triggers, Update, coroutines, then due destroys.</summary>
         public static void Tick(float deltaTime, params KeyCode[] held)
         {
             Time.deltaTime = deltaTime;
@@ -60,10 +60,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Moves each body axis by axis, stopping an axis where its box would overlap a solid box
-        /// without a body; then sends trigger messages to the trigger's object.
-        /// </summary>
+        // Moves each body axis by axis, stopping an axis where its box would overlap a solid box
+        // without a body; then sends trigger messages to the trigger's object.
         private static void Physics()
         {
             var boxes = Active<BoxCollider2D>();
@@ -102,9 +100,41 @@ namespace UnityEngine
 
         private static T[] Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-        /// <summary>Calls the behaviour's method of that name, private ones too, as Unity's messages do.</summary>
+        // Calls the behaviour's method of that name, private ones too, as Unity's messages do.
         private static void Send(MonoBehaviour behaviour, string message, params object[] args) =>
             behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 ?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
+    }
+
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+    }
+
+    public enum KeyCode { Space, Escape, LeftArrow, RightArrow }
+
+    public static class Input
+    {
+        private static KeyCode[] held = { }, heldBefore = { };
+
+        internal static void Hold(KeyCode[] keys)
+        {
+            heldBefore = held;
+            held = keys;
+        }
+
+        public static bool anyKeyDown => held.Except(heldBefore).Any();
+
+        public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldBefore.Contains(key);
+
+        public static float GetAxis(string axisName) => axisName != "Horizontal" ? 0
+            : (held.Contains(KeyCode.RightArrow) ? 1 : 0) - (held.Contains(KeyCode.LeftArrow) ? 1 : 0);
+    }
+
+    public static class Application
+    {
+        public static event Action quitting;
+
+        public static void Quit() => quitting?.Invoke();
     }
 }

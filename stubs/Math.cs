@@ -33,7 +33,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
 
-        /// <summary>Moves at most maxDistanceDelta towards target, without overshooting it.</summary>
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             var d = target - current;
@@ -60,7 +59,7 @@ namespace UnityEngine
             H = (H / 6 + 1) % 1;
         }
 
-        /// <summary>Clamps nothing: a value over 1 gives channels over 1.</summary>
+        // Clamps nothing: a value over 1 gives channels over 1.
         public static Color HSVToRGB(float H, float S, float V)
         {
             var sector = MathF.Floor(H * 6);
@@ -89,10 +88,5 @@ namespace UnityEngine
     {
         private static readonly System.Random random = new();
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
-    }
-
-    public static class Time
-    {
-        public static float deltaTime { get; internal set; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): the objects, components and behaviours that
-// the game's scripts use, written from their calls. Engine.cs runs the frame.
+// the game's scripts use, written from their calls. Components only keep what the scripts set:
+// nothing is drawn or heard. Engine.cs runs the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,15 +16,12 @@ namespace UnityEngine
     {
         public string name;
 
-        /// <summary>
-        /// Copies the original's object tree under parent, at its local position; fields of the
-        /// copied behaviours that point into the original tree point at the copies.
-        /// </summary>
+        // Copies the tree under parent, at its local position; fields of the copied behaviours that
+        // point into the original tree point at the copies.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            var source = original as GameObject ?? (original as Component).gameObject;
-            Copy(source, parent, map);
+            Copy(original as GameObject, parent, map);
             foreach (var behaviour in map.Values.OfType<MonoBehaviour>())
                 for (var type = behaviour.GetType(); type != typeof(Component); type = type.BaseType)
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -51,7 +49,6 @@ namespace UnityEngine
                 Copy(child.gameObject, copy.transform, map);
         }
 
-        /// <summary>Removes the object and its children t seconds from now.</summary>
         public static void Destroy(Object obj, float t) => Engine.destroys.Add((obj as GameObject, Engine.time + t));
     }
 
@@ -85,7 +82,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        /// <summary>Own object first, then the children depth first; inactive ones only when asked for.</summary>
+        // Own object first, then the children depth first; inactive ones only when asked for.
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Tree().Where(o => includeInactive || o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
@@ -116,7 +113,7 @@ namespace UnityEngine
             set => localPosition = parent == null ? value : value - parent.position;
         }
 
-        /// <summary>Keeps the world position, as Unity does.</summary>
+        // Keeps the world position, as Unity does.
         public Transform parent
         {
             get => parentTransform;
@@ -133,7 +130,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        /// <summary>Runs the routine's first step at once; the engine runs the rest frame by frame.</summary>
+        // The first step runs at once; the engine runs the rest frame by frame.
         public void StartCoroutine(IEnumerator routine)
         {
             var coroutine = new Coroutine(this, routine);
@@ -164,7 +161,8 @@ namespace UnityEngine
             stack.Push(root);
         }
 
-        /// <summary>Runs to the next yield: null or a number waits a frame, WaitForSeconds its time, an IEnumerator runs nested.</summary>
+        // Runs to the next yield: null or a number waits a frame, WaitForSeconds its time, and an
+        // IEnumerator runs nested.
         internal void Step()
         {
             while (stack.Count > 0)
@@ -182,5 +180,56 @@ namespace UnityEngine
             }
             Engine.coroutines.Remove(this);
         }
+    }
+
+    public class Sprite : Object { }
+
+    public class SpriteRenderer : Component
+    {
+        public Sprite sprite;
+        public Color color = new(1, 1, 1);
+        public bool flipX;
+    }
+
+    public class Animator : Component
+    {
+        public float speed = 1;
+    }
+
+    public class AudioSource : Component
+    {
+        public float pitch = 1;
+        public float volume = 1;
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+    }
+
+    public class CanvasGroup : Component
+    {
+        public float alpha = 1;
+    }
+
+    public enum ForceMode2D { Force, Impulse }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float gravityScale = 1;
+
+        // Mass 1: a force adds force × deltaTime to the velocity, an impulse the force itself.
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
+    }
+
+    public class Collider2D : Component
+    {
+        public bool isTrigger;
+        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = new(1, 1);
     }
 }
