@@ -75,7 +75,7 @@ namespace UnityEngine
                     if (box == null || box.isTrigger || !boxes.Any(o => !o.isTrigger && o.attachedRigidbody == null && Overlap(box, o)))
                         continue;
                     body.transform.position -= step * Time.deltaTime;
-                    body.velocity = step.x == 0 ? new Vector2(body.velocity.x, 0) : new Vector2(0, body.velocity.y);
+                    body.velocity = new Vector2(step.x == 0 ? body.velocity.x : 0, step.y == 0 ? body.velocity.y : 0);
                 }
             }
 
