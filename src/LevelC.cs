@@ -3,14 +3,14 @@ using UnityEngine;
 
 public class LevelC : EntityC
 {
-    private PatrollerC[] partrols;
+    private PatrollerC[] patrols;
 
     protected override void OnPostInitialize()
     {
         base.OnPostInitialize();
 
-        partrols = GetComponentsInChildren<PatrollerC>();
-        Array.ForEach(partrols, p => p.Initialize());
+        patrols = GetComponentsInChildren<PatrollerC>();
+        Array.ForEach(patrols, p => p.Initialize());
 
         Array.ForEach(GetComponentsInChildren<FlowC>(), flow => flow.Initialize());
     }
@@ -23,9 +23,9 @@ public class LevelC : EntityC
     private void PatrolTick()
     {
         // Null only before OnPostInitialize has run.
-        if (partrols == null)
+        if (patrols == null)
             return;
 
-        Array.ForEach(partrols, p => p.Tick());
+        Array.ForEach(patrols, p => p.Tick());
     }
 }
