@@ -53,8 +53,7 @@ public class PlayerC : EntityC
         // For a velocity of 0.5 this gives horizontal 1 and animator speed 2; at rest both speed
         // and sound go to 0.
         var horizontal = 2 * Mathf.Abs(body.velocity.x);
-        var speed = 2 * horizontal;
-        animator.speed = speed;
+        animator.speed = 2 * horizontal;
 
         // Pitch and volume scale with sideways speed, so a still player is silent.
         audioSource.pitch = horizontal * audioPitchMultiplier;
