@@ -150,7 +150,7 @@ public class GameC : MonoBehaviour
         finalPush.gameObject.SetActive(true);
         mainCamera.SetStickyTarget(finalPush.CameraOffset);
         // The player is moved back to the start while hidden, ready for a restart.
-        player.Transform.position = CurrentStartPosition.transform.position;
+        player.Transform.position = CurrentStartPosition.position;
     }
     public void EndPhase2()
     {
